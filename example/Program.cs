@@ -35,5 +35,55 @@ public static class Program
 		Find(Ship.inst.optionsWindow, "Start").Click();
 		Engine.Frames(2);
 		Print("a new game");
+
+		// Buy the thruster, fit it on a free block, then fit a crate from the dock.
+		var thruster = Ship.inst.otherObjectsContainer.GetComponentsInChildren<ShipComp>().First(x => x.textName == "Thruster");
+		Click(thruster.transform.position);
+		Drag(thruster.transform.position, Ship.inst.blobBlocks[new Vector2(-1, 0)].transform.position);
+		var crate = Ship.inst.phaseList[0].GetComponentsInChildren<ShipComp>().First(x => x.isCargo);
+		Drag(crate.transform.position, Ship.inst.blobBlocks[new Vector2(0, -1)].transform.position);
+		Print("thruster bought and fitted, a crate aboard");
+
+		// Jump to the first phase, and print the panels on the way and on arrival.
+		Find(Ship.inst.playWindows, "Jump").Click();
+		Engine.Frames(60);
+		Print("on the way");
+		int frames = 0;
+		while (Ship.inst.nextJumpPoint != null && frames++ < 3000)
+		{
+			Engine.Frame();
+		}
+		Engine.Frame();
+		Print("at the first phase after " + frames + " frames");
+	}
+
+	static void MouseAt(Vector3 world)
+	{
+		var screen = Camera.main.WorldToScreenPoint(world);
+		Input.SetMouse(new Vector3(screen.x, screen.y, 0));
+		Engine.Frame();
+	}
+
+	static void Click(Vector3 world)
+	{
+		MouseAt(world);
+		Input.Hold(0, true);
+		Engine.Frame();
+		Input.Hold(0, false);
+		Engine.Frame();
+	}
+
+	static void Drag(Vector3 from, Vector3 to)
+	{
+		MouseAt(from);
+		Input.Hold(0, true);
+		Engine.Frame();
+		for (int i = 1; i <= 20; i++)
+		{
+			MouseAt(from + (to - from) * (i / 20f));
+		}
+		Engine.Frames(60);
+		Input.Hold(0, false);
+		Engine.Frame();
 	}
 }
