@@ -58,31 +58,39 @@ public static class Play
 
 	public static void Click(Vector3 world, int button = 0)
 	{
-		MouseAt(world);
-		Engine.Frame();
-		Input.Hold(button, true);
-		Engine.Frame();
-		Input.Hold(button, false);
-		Engine.Frame();
+		Stroke(button, 0, world);
 	}
 
 	/// <summary>
-	/// Presses over one world point, moves to another in steps, waits there, lets go.
+	/// Presses over the first point, moves to each other point a frame at a time, waits, lets go.
 	/// </summary>
-	public static void Drag(Vector3 from, Vector3 to, int button = 0, int steps = 10, int hold = 60)
+	public static void Stroke(int button, int hold, params Vector3[] points)
 	{
-		MouseAt(from);
+		MouseAt(points[0]);
 		Engine.Frame();
 		Input.Hold(button, true);
 		Engine.Frame();
-		for (int i = 1; i <= steps; i++)
+		foreach (var point in points.Skip(1))
 		{
-			MouseAt(from + (to - from) * (i / (float)steps));
+			MouseAt(point);
 			Engine.Frame();
 		}
 		Engine.Frames(hold);
 		Input.Hold(button, false);
 		Engine.Frame();
+	}
+
+	public static void Drag(Vector3 from, Vector3 to, int button = 0)
+	{
+		Stroke(button, 60, from, to);
+	}
+
+	/// <summary>
+	/// Where a grid cell of the ship is now.
+	/// </summary>
+	public static Vector3 Cell(float x, float y)
+	{
+		return Ship.inst.transform.position + new Vector3(x * 10, y * 10, 0);
 	}
 
 	public static ShipComp Part(string name)
