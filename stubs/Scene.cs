@@ -98,7 +98,7 @@ public static class MainScene
 		var normal = Engine.Prefab(Part("Cargo", null, 0, 0, c => { c.isCargo = true; c.worth = 3; }).gameObject);
 		var precious = Engine.Prefab(Part("Precious Cargo", null, 0, 0, c => { c.isCargo = true; c.worth = 10; }).gameObject);
 
-		var pirate = Part("Pirate", null, 0, 0, c => { c.isEnemy = true; c.maxDamage = 30; });
+		var pirate = Part("Pirate", null, 0, 0, c => { c.isEnemy = true; c.maxDamage = 60; }, mass: 2);
 		Add<SpriteRenderer>(pirate.gameObject);
 		var driver = Make("Pirate Driver", pirate.transform);
 		Circle(driver, 5, true);
