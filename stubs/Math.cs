@@ -36,7 +36,6 @@ namespace UnityEngine
 
 		public override bool Equals(object o) { return o is Vector2 v && v == this; }
 		public override int GetHashCode() { return HashCode.Combine(this.x, this.y); }
-		public override string ToString() { return "(" + this.x.ToString("F1") + ", " + this.y.ToString("F1") + ")"; }
 	}
 
 	public struct Vector3
@@ -72,7 +71,6 @@ namespace UnityEngine
 
 		public override bool Equals(object o) { return o is Vector3 v && v == this; }
 		public override int GetHashCode() { return HashCode.Combine(this.x, this.y, this.z); }
-		public override string ToString() { return "(" + this.x.ToString("F1") + ", " + this.y.ToString("F1") + ", " + this.z.ToString("F1") + ")"; }
 	}
 
 	public struct Color
