@@ -141,12 +141,12 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		void Collect<T>(List<T> found)
+		internal void Collect<T>(List<T> found, bool inactive = false)
 		{
 			found.AddRange(this.components.Where(x => !x.destroyed).OfType<T>());
-			foreach (var child in this.transform.children.Where(x => x.gameObject.active && !x.destroyed))
+			foreach (var child in this.transform.children.Where(x => (inactive || x.gameObject.active) && !x.destroyed))
 			{
-				child.gameObject.Collect(found);
+				child.gameObject.Collect(found, inactive);
 			}
 		}
 
@@ -385,7 +385,9 @@ namespace UnityEngine
 		/// </summary>
 		public static GameObject Prefab(GameObject go)
 		{
-			foreach (var t in go.transform.GetComponentsInChildrenAll().OfType<Transform>())
+			var tree = new List<Transform>();
+			go.Collect(tree, true);
+			foreach (var t in tree)
 			{
 				t.gameObject.inScene = false;
 				objects.Remove(t.gameObject);
@@ -513,7 +515,15 @@ namespace UnityEngine
 
 		static void DestroyNow(Object obj)
 		{
-			var gone = obj is GameObject go ? go.transform.GetComponentsInChildrenAll() : new List<Component> { (Component)obj };
+			var gone = new List<Component>();
+			if (obj is GameObject go)
+			{
+				go.Collect(gone, true);
+			}
+			else
+			{
+				gone.Add((Component)obj);
+			}
 			foreach (var c in gone.Where(x => !x.destroyed))
 			{
 				if (c is MonoBehaviour b && b.awoken)
@@ -535,16 +545,6 @@ namespace UnityEngine
 					objects.Remove(t.gameObject);
 				}
 			}
-		}
-
-		internal static List<Component> GetComponentsInChildrenAll(this Transform t)
-		{
-			var all = t.gameObject.components.ToList();
-			foreach (var child in t.children.ToList())
-			{
-				all.AddRange(child.GetComponentsInChildrenAll());
-			}
-			return all;
 		}
 
 		internal static GameObject CloneTree(GameObject original, Dictionary<Object, Object> map)
