@@ -147,9 +147,9 @@ public class PirateDriver : MonoBehaviour
 		ShipComp otherShipComp = c.gameObject.GetComponent<ShipComp>();
 		if (otherShipComp != null)
 		{
-			if (otherShipComp == this.targetComp && !otherShipComp.noBlobConnect)
+			// The ship's last gas part is never grabbed.
+			if (otherShipComp == this.targetComp && !otherShipComp.noBlobConnect && !this.IsLastEye(otherShipComp))
 			{
-				// The ship's last gas part stays attached, but it is still flagged and grabbed.
 				if (otherShipComp.ship && !this.IsLastEye(otherShipComp))
 				{
 					otherShipComp.ship.RemoveComp(otherShipComp);

@@ -185,6 +185,10 @@ public class Ship : MonoBehaviour {
         }
 
         BlobBlock b = blobBlocks[pos];
+        // Refuse before anything changes when a cell the part covers has no block.
+        if (c.colliders.Keys.Any(x => !blobBlocks.ContainsKey(pos + x))) {
+            return c;
+        }
 
         // Remove comp from other ship, if other ship exists
         if (c.blobBlock != null) {
@@ -418,13 +422,13 @@ public class Ship : MonoBehaviour {
         else if (numberJumps == 1) {
             talkWindow.SetText("When I return home in one month, I will be rich!");
         }
-        else if (numberJumps == 1) {
+        else if (numberJumps == 2) {
             talkWindow.SetText("My momma and pop will be soooo proud!\nThey'll be all gassy and puffy and stuff!");
         }
-        else if (numberJumps == 2) {
+        else if (numberJumps == 3) {
             talkWindow.SetText("Pffff, my sisters said that this was too tough for me.\n\nThey were wrong! I am supertough!");
         }
-        else if (numberJumps == 3) {
+        else if (numberJumps == 4) {
             talkWindow.SetText("It is kinda scary out here a bit.\n\nNo NO.\n\nI AM A STRONG BLOB.");
         } else {
             talkWindow.SetText("Jumpy McJumperton is what they should call me!");

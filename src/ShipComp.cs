@@ -59,9 +59,8 @@ public class ShipComp : MonoBehaviour, IBeginDragHandler, IEventSystemHandler, I
 			// Offset of each solid collider from the root, used as the key in both dictionaries;
 			// trigger colliders are skipped.
 			Vector2 aps = collider.transform == transform ? Vector2.zero : (Vector2)(collider.transform.position - transform.position);
-			// Logs colliders whose offset divided by 10 is not equal to the offset rounded to
-			// whole units.
-			if ((aps / 10) != new Vector2(Mathf.Round(aps.x), Mathf.Round(aps.y))) {
+			// Logs colliders whose offset is not on the 10-unit grid.
+			if ((aps / 10) != new Vector2(Mathf.Round(aps.x / 10), Mathf.Round(aps.y / 10))) {
 				Debug.Log("Incorrect collider: ");
 				Debug.Log(collider);
 			}
@@ -231,8 +230,8 @@ public class ShipComp : MonoBehaviour, IBeginDragHandler, IEventSystemHandler, I
 		var otherComp = coll.collider.GetComponent<ShipComp>();
 		if (otherComp != null) {
 			var force = coll.relativeVelocity;
-			// Both parts take damage equal to the relative speed. The sound plays at most once
-			// every 0.1 s, and only when one of the two parts is loose.
+			// Each part's own callback damages it by the relative speed. The sound plays at most
+			// once every 0.1 s, and only when one of the two parts is loose.
 			if (force.magnitude > 10) {
 				if (Time.time - lastCollisionPlayTime > 0.1) {
 					if (otherComp.ship == null || ship == null) {
@@ -241,7 +240,6 @@ public class ShipComp : MonoBehaviour, IBeginDragHandler, IEventSystemHandler, I
 					}
 				}
 				DoDamage(coll.relativeVelocity.magnitude);
-				otherComp.DoDamage(coll.relativeVelocity.magnitude);
 				lastCollision = coll;
 			}
 		}

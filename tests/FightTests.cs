@@ -112,12 +112,13 @@ public class FightTests
 		driver.targetComp = eye;
 		driver.OnTriggerStay2D(eye.GetComponent<Collider2D>());
 		Assert.Same(ship, eye.ship);
+		Assert.False(eye.noBlobConnect);
+		Assert.Null(driver.grabJoint);
 		driver.OnTriggerEnter2D(thruster.GetComponent<Collider2D>());
-		Assert.Same(ship, thruster.ship);
-		var other = phase.GetComponentsInChildren<PirateDriver>()[1];
-		other.OnTriggerEnter2D(thruster.GetComponent<Collider2D>());
 		Assert.Null(thruster.ship);
-		Assert.Same(thruster, other.targetComp);
+		Assert.Same(thruster, driver.targetComp);
+		driver.OnTriggerEnter2D(crate.GetComponent<Collider2D>());
+		Assert.Same(ship, crate.ship);
 
 		foreach (var pirate in phase.GetComponentsInChildren<ShipComp>())
 		{
@@ -189,6 +190,7 @@ public class FightTests
 			Engine.Frames(20);
 			Assert.Equal(hurt, turret.damage > 0 && gas.damage == turret.damage);
 		}
+		Assert.Equal(gas.lastCollision.relativeVelocity.magnitude, turret.damage, 3);
 
 		gas.lifeTime = 1;
 		Engine.Frames(70);

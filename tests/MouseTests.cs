@@ -68,6 +68,12 @@ public class MouseTests
 		Assert.DoesNotContain(thruster, ship.shipComps);
 		Assert.Equal(0, ship.thrust);
 		Assert.Equal("No thrust!", Play.JumpPanel.statusText.text);
+
+		// A part that also covers a cell with no block does not fit, and takes no block.
+		thruster.colliders[new Vector2(0, -30)] = thruster.GetComponent<Collider2D>();
+		Play.Drag(thruster.transform.position, Play.Cell(-1, 0));
+		Assert.Null(thruster.ship);
+		Assert.Null(ship.blobBlocks[new Vector2(-1, 0)].connectedShipComp);
 	}
 
 	[Fact]
