@@ -150,7 +150,7 @@ public class PirateDriver : MonoBehaviour
 			// The ship's last gas part is never grabbed.
 			if (otherShipComp == this.targetComp && !otherShipComp.noBlobConnect && !this.IsLastEye(otherShipComp))
 			{
-				if (otherShipComp.ship && !this.IsLastEye(otherShipComp))
+				if (otherShipComp.ship)
 				{
 					otherShipComp.ship.RemoveComp(otherShipComp);
 				}

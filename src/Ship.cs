@@ -185,7 +185,7 @@ public class Ship : MonoBehaviour {
         }
 
         BlobBlock b = blobBlocks[pos];
-        // Refuse before anything changes when a cell the part covers has no block.
+        // Check to make sure we can attach all blobBlocks that this component touches
         if (c.colliders.Keys.Any(x => !blobBlocks.ContainsKey(pos + x))) {
             return c;
         }
@@ -195,12 +195,7 @@ public class Ship : MonoBehaviour {
             c.blobBlock.ship.RemoveComp(c);
         }
 
-        // Check to make sure we can attach all blobBlocks that this component touches
         foreach (var colliderDef in c.colliders.Keys) {
-            if(!blobBlocks.ContainsKey(pos + colliderDef)) {
-                return c;
-            }
-
             // Attach appropriate blocks
             var blobBlock = blobBlocks[pos + colliderDef];
             blobBlock.connectedShipComp = c;
