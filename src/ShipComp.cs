@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// Part of a ship or a loose object in space: click to buy, left-drag to move, right-drag to
 /// rotate, and it takes collision damage until it explodes.
 /// </summary>
-public class ShipComp : MonoBehaviour, IBeginDragHandler, IEventSystemHandler, IEndDragHandler, IDragHandler, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler {
+public class ShipComp : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDragHandler, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler {
 
 	public Ship ship;
 	public float dragForce = 2000;
@@ -58,14 +58,14 @@ public class ShipComp : MonoBehaviour, IBeginDragHandler, IEventSystemHandler, I
 			}
 			// Offset of each solid collider from the root, used as the key in both dictionaries;
 			// trigger colliders are skipped.
-			Vector2 aps = collider.transform == transform ? Vector2.zero : (Vector2)(collider.transform.position - transform.position);
+			Vector2 offset = collider.transform == transform ? Vector2.zero : (Vector2)(collider.transform.position - transform.position);
 			// Logs colliders whose offset is not on the 10-unit grid.
-			if ((aps / 10) != new Vector2(Mathf.Round(aps.x / 10), Mathf.Round(aps.y / 10))) {
+			if ((offset / 10) != new Vector2(Mathf.Round(offset.x / 10), Mathf.Round(offset.y / 10))) {
 				Debug.Log("Incorrect collider: ");
 				Debug.Log(collider);
 			}
-			colliders[aps] = collider;
-			blobBlocks[aps] = null;
+			colliders[offset] = collider;
+			blobBlocks[offset] = null;
 		}
 	}
 
@@ -190,9 +190,9 @@ public class ShipComp : MonoBehaviour, IBeginDragHandler, IEventSystemHandler, I
 			var realship = ship != null ? ship : Ship.inst;
 			Vector3 pos = realship.transform.InverseTransformPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition));
 			pos.z = 0;
-			Vector3 apos = (pos / 10f);
-			pos = new Vector2(Mathf.Round(apos.x), Mathf.Round(apos.y));
-			if ((pos - apos).magnitude < 30f / 100f) {
+			Vector3 exactPos = (pos / 10f);
+			pos = new Vector2(Mathf.Round(exactPos.x), Mathf.Round(exactPos.y));
+			if ((pos - exactPos).magnitude < 30f / 100f) {
 				realship.AddBlock(pos);
 			}
 		}
@@ -263,7 +263,6 @@ public class ShipComp : MonoBehaviour, IBeginDragHandler, IEventSystemHandler, I
 		DestroyEmitter emitter = obj.GetComponent<DestroyEmitter>();
 		emitter.transform.position = transform.position;
 		emitter.transform.parent = transform.parent;
-		var timeToCollision = Time.time - lastCollisionPlayTime;
 		// Debris also carries the last collision's velocity, but only if a collision sound played
 		// less than 1 s ago.
 		if ((lastCollision != null) && (Time.time - lastCollisionPlayTime < 1)) {
