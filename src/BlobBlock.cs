@@ -9,11 +9,11 @@ using UnityEngine.EventSystems;
 /// </summary>
 public class BlobBlock : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDragHandler
 {
+	public Ship ship;
 	/// <summary>
 	/// Grid cell of this block. Local position is blockPos * 10, so each cell is 10 world units
 	/// wide.
 	/// </summary>
-	public Ship ship;
 	public Vector2 blockPos;
 	public ShipComp connectedShipComp;
 	public Vector2 shipCompOffset;
@@ -76,8 +76,7 @@ public class BlobBlock : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDra
 									// can not eject raw materials!
 									return;
 								}
-								Vector2 offset = new Vector2(0, 0);
-								this.ship.AddComp(this.blockPos - offset, otherShipComp);
+								this.ship.AddComp(this.blockPos, otherShipComp);
 							}
 						}
 					}
@@ -106,9 +105,9 @@ public class BlobBlock : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDra
 		if (eventData.button == PointerEventData.InputButton.Right)
 		{
 			this.ship.RemoveBlock(this, Vector2.zero);
-			foreach (var raye in eventData.hovered)
+			foreach (var hoveredObject in eventData.hovered)
 			{
-				BlobBlock b = raye != null ? raye.GetComponentInParent<BlobBlock>() : null;
+				BlobBlock b = hoveredObject != null ? hoveredObject.GetComponentInParent<BlobBlock>() : null;
 				if (b != null)
 				{
 					this.ship.RemoveBlock(this, b.blockPos);
@@ -117,9 +116,9 @@ public class BlobBlock : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDra
 		}
 		if (eventData.button == PointerEventData.InputButton.Left)
 		{
-			foreach (var raye in eventData.hovered)
+			foreach (var hoveredObject in eventData.hovered)
 			{
-				BlobBlock b = raye.GetComponentInParent<BlobBlock>();
+				BlobBlock b = hoveredObject.GetComponentInParent<BlobBlock>();
 				// The first hovered block that was not placed in this stroke is removed and
 				// painting stops. That way one stroke does not erase its own new blocks.
 				if (b != null && b != this)
