@@ -8,14 +8,14 @@ public class EyeBallPupil : MonoBehaviour
 
 	void Update()
 	{
-		Vector3 a = this.transform.parent.transform.position - Camera.main.ScreenToWorldPoint(Input.mousePosition);
-		a.z = 0f;
+		Vector3 offset = this.transform.parent.transform.position - Camera.main.ScreenToWorldPoint(Input.mousePosition);
+		offset.z = 0f;
 		// Caps the offset at unit length, so the pupil sits at most eyeSize × parent scale from
 		// the centre, on the cursor's side.
-		if (a.magnitude > 1f)
+		if (offset.magnitude > 1f)
 		{
-			a = a.normalized;
+			offset = offset.normalized;
 		}
-		this.transform.position = this.transform.parent.position - a * eyeSize * this.transform.parent.localScale.x;
+		this.transform.position = this.transform.parent.position - offset * eyeSize * this.transform.parent.localScale.x;
 	}
 }
