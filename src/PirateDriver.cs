@@ -24,7 +24,7 @@ public class PirateDriver : MonoBehaviour
 		this.driveJoint.frequency = 2f;
 		this.driveJoint.maxForce = this.drivePower;
 		this.driveJoint.dampingRatio = 0.8f;
-		this.driveJoint.anchor = (Vector2)this.transform.localPosition * 2;
+		this.driveJoint.anchor = this.transform.localPosition * 2;
 		this.PickTarget();
 	}
 
@@ -127,7 +127,7 @@ public class PirateDriver : MonoBehaviour
 		var pos = myShip.transform.localPosition;
 		// Local position within the phase. A pirate that is holding and past 310, or any pirate
 		// past 500, is removed along with its stolen part.
-		if ((pos.magnitude > 310 && this.grabJoint != null) || this.myShip.transform.localPosition.magnitude > 500)
+		if ((pos.magnitude > 310 && this.grabJoint != null) || pos.magnitude > 500)
 		{
 			if (this.grabJoint != null && this.targetComp != null)
 			{

@@ -430,8 +430,7 @@ public class Ship : MonoBehaviour {
         }
 
         // Call phase code for leaving
-        var newJumpPhase = phaseList.Count < currentPhase + jumpDirection ? null : phaseList[currentPhase + jumpDirection];
-        nextJumpPoint = newJumpPhase;
+        nextJumpPoint = phaseList.Count < currentPhase + jumpDirection ? null : phaseList[currentPhase + jumpDirection];
         GetComponent<TargetJoint2D>().target = nextJumpPoint.transform.position;
         GetComponent<TargetJoint2D>().enabled = true;
         // Release the dock hold so the target joint can pull the ship.
