@@ -52,7 +52,7 @@ public class Dock : MonoBehaviour
 		{
 			// Integer Range excludes the max, so rand is 1..19. 19 gives precious (1 in 19), 1..6
 			// gives scrap (6 in 19), and 7..18 gives normal.
-			int rand = UnityEngine.Random.Range(1, 20);
+			int rand = Random.Range(1, 20);
 			GameObject prefab = this.normalCargoPrefab;
 			if (rand > 18)
 			{
@@ -68,7 +68,7 @@ public class Dock : MonoBehaviour
 			shipComp.transform.localPosition = new Vector3(-150 + i * 10, -50, 0);
 			// Each integer Range gives -2..1, so the sum is -6..3 degrees, bunched near the
 			// middle.
-			shipComp.transform.Rotate(0, 0, UnityEngine.Random.Range(-2, 2) + UnityEngine.Random.Range(-2, 2) + UnityEngine.Random.Range(-2, 2));
+			shipComp.transform.Rotate(0, 0, Random.Range(-2, 2) + Random.Range(-2, 2) + Random.Range(-2, 2));
 
 			// Cargo that comes back to the dock it came from is refused when touched.
 			shipComp.originDock = this;

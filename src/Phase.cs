@@ -40,7 +40,7 @@ public class Phase : MonoBehaviour
 			// Integer division by 5. Worth 23 and threat 8 give 3 plus Range(1, old count), whose
 			// max is exclusive. The old count is overwritten here, so it limits the next trigger.
 			// A negative threat can bring the count to zero or below, and then no pirates spawn.
-			this.pirateAmount = Mathf.FloorToInt(threat / 5) + UnityEngine.Random.Range(1, this.pirateAmount);
+			this.pirateAmount = Mathf.FloorToInt(threat / 5) + Random.Range(1, this.pirateAmount);
 
 			// The first two jumps use fixed counts.
 			if (Ship.inst.numberJumps == 1)
@@ -61,7 +61,7 @@ public class Phase : MonoBehaviour
 				// Averaging three draws bunches drive power near 27.5, within 20..35.
 				driver.drivePower = (Random.Range(20f, 35f) + Random.Range(20f, 35f) + Random.Range(20f, 35f)) / 3f;
 
-				float draw = UnityEngine.Random.value;
+				float draw = Random.value;
 				// A strong variant needs a 10% draw, more than three pirates and more than four
 				// jumps. It has triple damage, a tint and drive power 30..40.
 				if (draw > 0.9f && this.pirateAmount > 3 && Ship.inst.numberJumps > 4)
@@ -76,19 +76,19 @@ public class Phase : MonoBehaviour
 				// always spawn on the right.
 				if (draw < 0.25f)
 				{
-					shipComp.transform.localPosition = new Vector3(UnityEngine.Random.Range(-250, 250), -140, 0);
+					shipComp.transform.localPosition = new Vector3(Random.Range(-250, 250), -140, 0);
 				}
 				else if (draw < 0.5f)
 				{
-					shipComp.transform.localPosition = new Vector3(UnityEngine.Random.Range(-250, 250), 140, 0);
+					shipComp.transform.localPosition = new Vector3(Random.Range(-250, 250), 140, 0);
 				}
 				else if (draw < 0.75f)
 				{
-					shipComp.transform.localPosition = new Vector3(-350, UnityEngine.Random.Range(-140, 140), 0);
+					shipComp.transform.localPosition = new Vector3(-350, Random.Range(-140, 140), 0);
 				}
 				else
 				{
-					shipComp.transform.localPosition = new Vector3(350, UnityEngine.Random.Range(-140, 140), 0);
+					shipComp.transform.localPosition = new Vector3(350, Random.Range(-140, 140), 0);
 				}
 
 			}

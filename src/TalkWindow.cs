@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using System;
 using System.Linq;
 using System.Collections.Generic;
 
@@ -48,7 +47,7 @@ public class TalkWindow : MonoBehaviour {
 		} else {
 			// A page ends at the first character of the next page's first line, or at the end of
 			// the text if there is no such line.
-			Int32 endIndex = ((lines.Count() - 1) >= ((currentPage + 1) * linesPerPage)) ? (lines[((currentPage + 1) * linesPerPage)].startCharIdx) : talkText.Length;
+			int endIndex = ((lines.Count() - 1) >= ((currentPage + 1) * linesPerPage)) ? (lines[((currentPage + 1) * linesPerPage)].startCharIdx) : talkText.Length;
 			talkTextBox.text = talkText.Substring(lines[(currentPage * linesPerPage)].startCharIdx, endIndex - lines[(currentPage * linesPerPage)].startCharIdx);
 		}
 		upButton.gameObject.SetActive(currentPage > 0);
