@@ -1,5 +1,5 @@
-// Stand-in for Unity's camera, sound, particles, sprites and uGUI, written from what src/ calls
-// (../shared/ENGINE.md). Nothing is drawn or played; the values are kept. Not Unity.
+// Stand-in for Unity's camera, sound, particles, sprites and uGUI, written from what src/ calls.
+// Nothing is drawn or played; the values are kept. Not Unity.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,5 @@
-// Stand-in for Unity's object model and player loop, written from what src/ calls
-// (../shared/ENGINE.md). Not Unity: a plain replacement so the scripts run under .NET.
+// Stand-in for Unity's object model and player loop, written from what src/ calls.
+// Not Unity: a plain replacement so the scripts run under .NET.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
-// Stand-in for Unity's Input and its EventSystem's pointer events, written from what src/ calls
-// (../shared/ENGINE.md). The host sets the mouse and keys as a device would. Not Unity.
+// Stand-in for Unity's Input and its EventSystem's pointer events, written from what src/ calls.
+// The host sets the mouse and keys as a device would. Not Unity.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.EventSystems;

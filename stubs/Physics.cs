@@ -1,5 +1,5 @@
 // Stand-in for Unity's 2D physics, plain: springs, velocity and drag, carried and held bodies,
-// circle overlaps and rays. Written from what src/ calls (../shared/ENGINE.md). Not Unity.
+// circle overlaps and rays. Written from what src/ calls. Not Unity.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Jobs 12, 13 and 14: selling at the docks, pirates, the turret and damage, and their rules.
+// Selling at the docks, pirates, the turret and damage, and their rules.
 using System.Linq;
 using UnityEngine;
 using Xunit;

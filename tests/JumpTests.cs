@@ -1,4 +1,4 @@
-// Jobs 10, 11 and 16, and from 17 the camera, the skybox and the thrusters.
+// Jumps, the talk window, the game end, the camera, the skybox and the thrusters.
 using System.Linq;
 using UnityEngine;
 using Xunit;

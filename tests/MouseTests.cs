@@ -1,4 +1,5 @@
-// Jobs 4, 5, 6, 7, 9, 15 and, from 17, the eyes and the fade text: all by mouse input alone.
+// Buying, fitting, turning and building, part info, parts knocked loose, the eyes and the fade
+// text: all by mouse input alone.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-// Jobs 1, 2, 3 and 8: start a game, the pause menu, reset and exit, the ship and jump panels.
+// Start a game, the pause menu, reset and exit, the ship and jump panels.
 using System.Linq;
 using UnityEngine;
 using Xunit;
